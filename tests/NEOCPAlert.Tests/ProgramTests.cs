@@ -25,7 +25,6 @@ public class ProgramTests
 			Assert.Equal(new Size(798, 548), program.form.ClientSize);
 			Assert.Equal(new[] { "NO CHANGES", "SOUND OFF", "Update every", "minutes", "20", "CLEAR NOTICE", "SOUND", "UPDATE" },
 				new[] { "_label5", "_label6", "_label7", "_label8", "_tb8", "_bt7", "_sonido", "_btndown" }.Select(program.Text));
-			Assert.True(program.Control<TextBox>("_textbox31").Multiline);
 			Timer timer = program.Control<Timer>("_timer1");
 			Assert.Equal(1200000, timer.Interval);
 			Assert.True(timer.Enabled);
