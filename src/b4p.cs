@@ -307,6 +307,13 @@ namespace Dbasic
 				_tb4.Text = var_result.Length.ToString(cul);
 				h = var_result;
 				var_palabras = h.Split('\n'.ToString(cul).ToCharArray());
+				if (((Array)var_palabras).GetLength(0) > ((string[])var_neoviejo).Length)
+				{
+					string[] k = (string[])var_neoviejo;
+					Array.Resize(ref k, ((Array)var_palabras).GetLength(0));
+					var_neoviejo = k;
+					var_neonuevo = new string[k.Length];
+				}
 				_tb6.Text = (((Array)var_palabras).GetLength(0) - 1).ToString(cul);
 				var_i = "0";
 				for (double i_CSF = Convert.ToDouble(var_i, cul); (i_CSF <= ((Array)var_palabras).GetLength(0) - 1); i_CSF = Convert.ToDouble(var_i, cul) + 1, var_i = i_CSF.ToString(cul))

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -31,6 +32,11 @@ public class DownloadTests
 			Assert.Equal(Page.Length.ToString(), program.Text("_tb4"));
 			Assert.Equal("7", program.Text("_tb6"));
 			Assert.Equal("NO CHANGES", program.Text("_label5"));
+			//a page of more than 50 objects
+			server.Page(Page.Replace("<p><hr>", string.Concat(Enumerable.Repeat("A\n", 50)) + "<p><hr>"));
+			program.Press("_btndown");
+			Assert.Null(program.Box());
+			Assert.EndsWith(string.Concat(Enumerable.Repeat(Dashes + "A ", 50)), program.Text("_textbox31"));
 		}
 	}
 
