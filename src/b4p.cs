@@ -344,7 +344,7 @@ namespace Dbasic
 							{
 								if (!CompareEqual((j = ((string[])var_neonuevo)[1]) != null ? j : "", ((d = ((string[])var_neoviejo)[1]) == null ? "" : d)))
 								{
-									_timer1.Enabled = Convert.ToBoolean("false".ToLower(cul));
+									_timer1.Enabled = false;
 									var_neopass = (Convert.ToDouble(var_neopass != "" ? var_neopass : "0", cul) + 1).ToString(cul);
 									if (Convert.ToDouble(var_neopass != "" ? var_neopass : "0", cul) > 1)
 									{
@@ -355,7 +355,7 @@ namespace Dbasic
 										Other.Sound(System.IO.Path.Combine(b4pdir, "sonido.wav"));
 									}
 									((int)(MessageBox.Show("NEOCP UPDATE", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))).ToString(cul);
-									_timer1.Enabled = Convert.ToBoolean("true".ToLower(cul));
+									_timer1.Enabled = true;
 								}
 							}
 						}
@@ -386,7 +386,7 @@ namespace Dbasic
 			{
 				var_ttiempo = (Convert.ToDouble(_tb8.Text, cul) * 60 * 1000).ToString(cul);
 				_timer1.Interval = Convert.ToInt32(var_ttiempo != "" ? var_ttiempo : "0", cul);
-				_timer1.Enabled = Convert.ToBoolean("true".ToLower(cul));
+				_timer1.Enabled = true;
 				return "";
 			}
 			catch (Exception e)
@@ -483,8 +483,7 @@ namespace Dbasic
 		{
 			try
 			{
-				bool cbool = System.IO.File.Exists(System.IO.Path.Combine(b4pdir, "mpcdata.txt"));
-				if ((cbool.ToString(cul).ToLower(cul) == "true"))
+				if (System.IO.File.Exists(System.IO.Path.Combine(b4pdir, "mpcdata.txt")))
 				{
 					htStreams.Add("c1", new CStreamWriter(System.IO.Path.Combine(b4pdir, "mpcdata.txt"), false, System.Text.Encoding.ASCII));
 					((System.IO.StreamWriter)(htStreams["c1"])).WriteLine(_textbox3.Text);
@@ -582,8 +581,7 @@ namespace Dbasic
 			string d = "";
 			try
 			{
-				bool cbool = System.IO.File.Exists(System.IO.Path.Combine(b4pdir, "mpcdata.txt"));
-				if ((cbool.ToString(cul).ToLower(cul) == "true"))
+				if (System.IO.File.Exists(System.IO.Path.Combine(b4pdir, "mpcdata.txt")))
 				{
 					htStreams.Add("c1", new CStreamReader(System.IO.Path.Combine(b4pdir, "mpcdata.txt"), System.Text.Encoding.ASCII));
 					c = ((System.IO.StreamReader)(htStreams["c1"])).ReadLine();
