@@ -299,14 +299,12 @@ namespace Dbasic
 			string e = "";
 			string f = "";
 			string g = "";
-			string h = "";
 			string i = "";
 			string j = "";
 			try
 			{
 				_tb4.Text = var_result.Length.ToString(cul);
-				h = var_result;
-				var_palabras = h.Split('\n'.ToString(cul).ToCharArray());
+				var_palabras = var_result.Split('\n');
 				if (((Array)var_palabras).GetLength(0) > ((string[])var_neoviejo).Length)
 				{
 					string[] k = (string[])var_neoviejo;
@@ -354,7 +352,7 @@ namespace Dbasic
 									{
 										Other.Sound(System.IO.Path.Combine(b4pdir, "sonido.wav"));
 									}
-									((int)(MessageBox.Show("NEOCP UPDATE", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))).ToString(cul);
+									MessageBox.Show("NEOCP UPDATE", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 									_timer1.Enabled = true;
 								}
 							}
@@ -432,7 +430,7 @@ namespace Dbasic
 					}
 					else
 					{
-						if (!(CompareEqual(((i = ((string[])var_word)[Convert.ToInt32(var_palabra != "" ? var_palabra : "0", cul)]) == null ? "" : i), " ") && CompareEqual(((c = ((string[])var_word)[Convert.ToInt32(var_palabra != "" ? var_palabra : "0", cul)]) == null ? "" : c), "") && CompareEqual(((h = ((string[])var_word)[Convert.ToInt32(var_palabra != "" ? var_palabra : "0", cul)]) == null ? "" : h), '\n'.ToString(cul))))
+						if (!(CompareEqual(((i = ((string[])var_word)[Convert.ToInt32(var_palabra != "" ? var_palabra : "0", cul)]) == null ? "" : i), " ") && CompareEqual(((c = ((string[])var_word)[Convert.ToInt32(var_palabra != "" ? var_palabra : "0", cul)]) == null ? "" : c), "") && CompareEqual(((h = ((string[])var_word)[Convert.ToInt32(var_palabra != "" ? var_palabra : "0", cul)]) == null ? "" : h), "\n")))
 						{
 							_revisapalabra();
 							var_palabra = (Convert.ToDouble(var_palabra != "" ? var_palabra : "0", cul) + 1).ToString(cul);
