@@ -124,7 +124,7 @@ namespace Dbasic
 				CEnhancedObject.AddRunTimeEvent(htControls[name], name, eventName, subName);
 		}
 
-		public bool CompareEqual (string rSide, string lSide)
+		public bool CompareEqual (string lSide, string rSide)
 		{
 			//compare if two strings are equal
 			//there is one exception:
