@@ -692,7 +692,7 @@ namespace Dbasic
 			_form1 = new CEnhancedForm(this);
 			_form1.name = "_form1";
 			_form1.Text = "NEOCP Alert Beta";
-			_form1.BackColor = Color.FromArgb(-2302756);
+			_form1.BackColor = Color.Gainsboro;
 			_form1.graphics.FillRectangle(new SolidBrush(_form1.BackColor), 0, 0, _form1.Width, _form1.Height);
 			_form1.AddEvents();
 			htControls.Add("_form1", _form1);
@@ -704,8 +704,8 @@ namespace Dbasic
 			_label8.Width = 60;
 			_label8.Height = 20;
 			_label8.Text = "minutes";
-			_label8.BackColor = Color.FromArgb(-2302756);
-			_label8.ForeColor = Color.FromArgb(-16777216);
+			_label8.BackColor = Color.Gainsboro;
+			_label8.ForeColor = Color.Black;
 			_label8.Enabled = true;
 			_label8.Visible = true;
 			_label8.Font = new Font(_label8.Font.Name, 9, _label8.Font.Style);
@@ -719,8 +719,8 @@ namespace Dbasic
 			_tb8.Width = 55;
 			_tb8.Height = 22;
 			_tb8.Text = "";
-			_tb8.BackColor = Color.FromArgb(-1);
-			_tb8.ForeColor = Color.FromArgb(-16777216);
+			_tb8.BackColor = Color.White;
+			_tb8.ForeColor = Color.Black;
 			_tb8.Enabled = true;
 			_tb8.Visible = true;
 			_tb8.Font = new Font(_tb8.Font.Name, 9, _tb8.Font.Style);
@@ -736,8 +736,8 @@ namespace Dbasic
 			_label7.Width = 95;
 			_label7.Height = 20;
 			_label7.Text = "Update every";
-			_label7.BackColor = Color.FromArgb(-2302756);
-			_label7.ForeColor = Color.FromArgb(-16777216);
+			_label7.BackColor = Color.Gainsboro;
+			_label7.ForeColor = Color.Black;
 			_label7.Enabled = true;
 			_label7.Visible = true;
 			_label7.Font = new Font(_label7.Font.Name, 9, _label7.Font.Style);
@@ -751,8 +751,8 @@ namespace Dbasic
 			_label6.Width = 105;
 			_label6.Height = 35;
 			_label6.Text = "SOUND OFF";
-			_label6.BackColor = Color.FromArgb(-2302756);
-			_label6.ForeColor = Color.FromArgb(-16777216);
+			_label6.BackColor = Color.Gainsboro;
+			_label6.ForeColor = Color.Black;
 			_label6.Enabled = true;
 			_label6.Visible = true;
 			_label6.Font = new Font(_label6.Font.Name, 10, _label6.Font.Style);
@@ -767,7 +767,7 @@ namespace Dbasic
 			_sonido.Height = 30;
 			_sonido.Text = "SOUND";
 			_sonido.BackColor = Color.FromArgb(-2830136);
-			_sonido.ForeColor = Color.FromArgb(-16777216);
+			_sonido.ForeColor = Color.Black;
 			_sonido.Enabled = true;
 			_sonido.Visible = true;
 			_sonido.Font = new Font(_sonido.Font.Name, 9, _sonido.Font.Style);
@@ -783,7 +783,7 @@ namespace Dbasic
 			_btndown.Height = 30;
 			_btndown.Text = "UPDATE";
 			_btndown.BackColor = Color.FromArgb(-2830136);
-			_btndown.ForeColor = Color.FromArgb(-16777216);
+			_btndown.ForeColor = Color.Black;
 			_btndown.Enabled = true;
 			_btndown.Visible = true;
 			_btndown.Font = new Font(_btndown.Font.Name, 9, _btndown.Font.Style);
@@ -799,7 +799,7 @@ namespace Dbasic
 			_bt7.Height = 30;
 			_bt7.Text = "CLEAR NOTICE";
 			_bt7.BackColor = Color.FromArgb(-2830136);
-			_bt7.ForeColor = Color.FromArgb(-16777216);
+			_bt7.ForeColor = Color.Black;
 			_bt7.Enabled = true;
 			_bt7.Visible = true;
 			_bt7.Font = new Font(_bt7.Font.Name, 9, _bt7.Font.Style);
@@ -814,8 +814,8 @@ namespace Dbasic
 			_label5.Width = 230;
 			_label5.Height = 35;
 			_label5.Text = "NO CHANGES";
-			_label5.BackColor = Color.FromArgb(-2302756);
-			_label5.ForeColor = Color.FromArgb(-16777216);
+			_label5.BackColor = Color.Gainsboro;
+			_label5.ForeColor = Color.Black;
 			_label5.Enabled = true;
 			_label5.Visible = true;
 			_label5.Font = new Font(_label5.Font.Name, 20, _label5.Font.Style);
@@ -836,8 +836,8 @@ namespace Dbasic
 			_textbox3.Width = 100;
 			_textbox3.Height = 20;
 			_textbox3.Text = "";
-			_textbox3.BackColor = Color.FromArgb(-1);
-			_textbox3.ForeColor = Color.FromArgb(-16777216);
+			_textbox3.BackColor = Color.White;
+			_textbox3.ForeColor = Color.Black;
 			_textbox3.Enabled = true;
 			_textbox3.Visible = true;
 			_textbox3.Font = new Font(_textbox3.Font.Name, 9, _textbox3.Font.Style);
@@ -853,8 +853,8 @@ namespace Dbasic
 			_tb6.Width = 85;
 			_tb6.Height = 22;
 			_tb6.Text = "";
-			_tb6.BackColor = Color.FromArgb(-1);
-			_tb6.ForeColor = Color.FromArgb(-16777216);
+			_tb6.BackColor = Color.White;
+			_tb6.ForeColor = Color.Black;
 			_tb6.Enabled = true;
 			_tb6.Visible = true;
 			_tb6.Font = new Font(_tb6.Font.Name, 9, _tb6.Font.Style);
@@ -870,8 +870,8 @@ namespace Dbasic
 			_tb4.Width = 85;
 			_tb4.Height = 22;
 			_tb4.Text = "";
-			_tb4.BackColor = Color.FromArgb(-1);
-			_tb4.ForeColor = Color.FromArgb(-16777216);
+			_tb4.BackColor = Color.White;
+			_tb4.ForeColor = Color.Black;
 			_tb4.Enabled = true;
 			_tb4.Visible = true;
 			_tb4.Font = new Font(_tb4.Font.Name, 9, _tb4.Font.Style);
@@ -887,8 +887,8 @@ namespace Dbasic
 			_textbox31.Width = 785;
 			_textbox31.Height = 500;
 			_textbox31.Text = "";
-			_textbox31.BackColor = Color.FromArgb(-1);
-			_textbox31.ForeColor = Color.FromArgb(-16777216);
+			_textbox31.BackColor = Color.White;
+			_textbox31.ForeColor = Color.Black;
 			_textbox31.Enabled = true;
 			_textbox31.Visible = true;
 			_textbox31.Font = new Font(_textbox31.Font.Name, 9, _textbox31.Font.Style);
