@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-//the jobs that download and read the NEO Confirmation Page
+//downloading and reading the NEO Confirmation Page
 [Collection("program")]
 public class DownloadTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-//the window and the Basic4ppc runtime's jobs
+//the window and the Basic4ppc runtime
 [Collection("program")]
 public class ProgramTests
 {
